@@ -49,6 +49,7 @@ namespace GALREVAN.Poll.Business
             }
             catch (Exception ex)
             {
+                _dbContext.ChangeTracker.Clear();
                 throw new ArgumentException(ex.Message);
             }
         }

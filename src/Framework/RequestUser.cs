@@ -1,0 +1,7 @@
+namespace GALREVAN.Framework.Business
+{
+    public class RequestUser
+    {
+        public Guid UserId { get; set; }
+    }
+}
