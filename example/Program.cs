@@ -30,13 +30,14 @@ var all = await service.GetAllAsync(app, new PollQueryModel { Sort = "name" });
 Console.WriteLine($"Listed {all.TotalRecords}: {string.Join(", ", all.Items.Select(p => p.Name))}");
 var found = await service.GetAllAsync(app, new PollQueryModel { ListTextSearch = new List<string> { "phở" } });
 Console.WriteLine($"Search 'phở': {string.Join(", ", found.Items.Select(p => p.Name))}");
+Console.WriteLine($"Find an unknown id: {(await service.FindAsync(app, Guid.NewGuid()))?.Name ?? "null"}");
 try
 {
-    await service.FindAsync(app, Guid.NewGuid());
+    await service.DeleteAsync(Guid.NewGuid());
 }
 catch (ArgumentException e)
 {
-    Console.WriteLine($"Find an unknown id: {e.Message}");
+    Console.WriteLine($"Delete an unknown id: {e.Message}");
 }
 
 var (pho, rice) = (lunch.ChoiceObjs[0].Id, lunch.ChoiceObjs[1].Id);
@@ -51,7 +52,7 @@ db.AddRange(
 await db.SaveChangesAsync();
 var factory = new PollModelFactory(new RateSummaryRepository(db), new RateDetailsRepository(db), new ObjectRelationRepository(db));
 var model = await factory.ConvertToModel(app, lunch);
-foreach (var choice in lunch.ChoiceObjs)
+foreach (var choice in model.ChoiceObjs!)
 {
     Console.WriteLine($"  {choice.Name}: {choice.TotalVote} votes by {string.Join(", ", choice.UserIds)}");
 }

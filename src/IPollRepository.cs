@@ -10,7 +10,7 @@ namespace GALREVAN.Poll.Business
         public const string Message_NotFound = "PollNotFound";
         Task<PollEntity> SaveAsync(Guid applicationId, PollEntity rateDetailEntity, RequestUser actor);
         Task<Pagination<PollEntity>> GetAllAsync(Guid applicationId, PollQueryModel queryModel);
-        Task<PollEntity> FindAsync(Guid id);
+        Task<PollEntity?> FindAsync(Guid id);
         Task<PollEntity> DeleteAsync(Guid id);
         Task<bool> DeleteManyAsync(Guid applicationId, Guid[] deleteIds);
     }

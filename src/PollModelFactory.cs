@@ -62,6 +62,7 @@ namespace GALREVAN.Poll.Business
             }
             poll.ChoiceJson = JsonSerializer.Serialize(choices, JsonSerializerOptionConstants.JavaScriptEncoderOption);
             res.ChoiceJson = poll.ChoiceJson;
+            res.ChoiceObjs = choices;
             res.TotalUsersVoted = uniqueUserIds.Count;
             return res;
         }

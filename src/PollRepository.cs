@@ -53,10 +53,10 @@ namespace GALREVAN.Poll.Business
                 throw new ArgumentException(ex.Message);
             }
         }
-        public async Task<PollEntity> FindAsync(Guid id)
+        public async Task<PollEntity?> FindAsync(Guid id)
         {
             var item = await _dbContext.Polls.FirstOrDefaultAsync(p => p.Id == id);
-            if (item == null) throw new ArgumentException(IPollRepository.Message_NotFound);
+            if (item == null) return null;
             return item;
         }
 

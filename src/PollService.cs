@@ -29,7 +29,7 @@ namespace GALREVAN.Poll.Business
             var item = await _pollRepository.FindAsync(id);
 
             if (item == null) return null;
-            if (item.ApplicationId != applicationId) throw new ArgumentException(IPollRepository.Message_NotFound);
+            if (item.ApplicationId != applicationId) return null;
             return item;
         }
 

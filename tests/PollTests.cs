@@ -91,14 +91,12 @@ namespace GALREVAN.Poll.Business.Tests
         }
 
         [Fact]
-        public async Task FindAsync_FindsPollOfApplication_AndOtherwiseThrowsNotFound()
+        public async Task FindAsync_FindsPollOfApplication_AndOtherwiseReturnsNull()
         {
             var poll = await SaveAsync("Lunch");
             Assert.Equal("Lunch", (await _service.FindAsync(App, poll.Id))!.Name);
-            var unknown = await Assert.ThrowsAsync<ArgumentException>(() => _service.FindAsync(App, Guid.NewGuid()));
-            var foreign = await Assert.ThrowsAsync<ArgumentException>(() => _service.FindAsync(OtherApp, poll.Id));
-            Assert.Equal(IPollRepository.Message_NotFound, unknown.Message);
-            Assert.Equal(IPollRepository.Message_NotFound, foreign.Message);
+            Assert.Null(await _service.FindAsync(App, Guid.NewGuid()));
+            Assert.Null(await _service.FindAsync(OtherApp, poll.Id));
         }
 
         [Fact]
@@ -143,8 +141,8 @@ namespace GALREVAN.Poll.Business.Tests
             var model = await factory.ConvertToModel(App, poll);
             Assert.Equal(2, model.TotalUsersVoted);
             Assert.Equal(1, model.TotalUsersAttendees);
-            Assert.Equal(new[] { 2, 1, 0 }, poll.ChoiceObjs.Select(c => c.TotalVote));
-            Assert.Equivalent(new Guid?[] { alice, bob }, poll.ChoiceObjs[0].UserIds, strict: true);
+            Assert.Equal(new[] { 2, 1, 0 }, model.ChoiceObjs!.Select(c => c.TotalVote));
+            Assert.Equivalent(new Guid?[] { alice, bob }, model.ChoiceObjs[0].UserIds, strict: true);
             await Assert.ThrowsAsync<ArgumentNullException>(() => factory.ConvertToModel(App, null!));
         }
     }
