@@ -8,7 +8,7 @@ namespace GALREVAN.Poll.Business
     public interface IPollRepository
     {
         public const string Message_NotFound = "PollNotFound";
-        Task<PollEntity> SaveAsync(Guid applicationId, PollEntity rateDetailEntity, RequestUser actor);
+        Task<PollEntity> SaveAsync(Guid applicationId, PollEntity pollEntity, RequestUser actor);
         Task<Pagination<PollEntity>> GetAllAsync(Guid applicationId, PollQueryModel queryModel);
         Task<PollEntity?> FindAsync(Guid id);
         Task<PollEntity> DeleteAsync(Guid id);

@@ -7,7 +7,7 @@ namespace GALREVAN.Poll.Business
 {
     public interface IPollService
     {
-        Task<PollEntity> SaveAsync(Guid applicationId, PollEntity rateDetailEntity, RequestUser actor);
+        Task<PollEntity> SaveAsync(Guid applicationId, PollEntity pollEntity, RequestUser actor);
         Task<Pagination<PollEntity>> GetAllAsync(Guid applicationId, PollQueryModel queryModel);
         /// <summary>
         /// Returns null when no poll matches the id within the application.
