@@ -55,9 +55,7 @@ namespace GALREVAN.Poll.Business
         }
         public async Task<PollEntity?> FindAsync(Guid id)
         {
-            var item = await _dbContext.Polls.FirstOrDefaultAsync(p => p.Id == id);
-            if (item == null) return null;
-            return item;
+            return await _dbContext.Polls.FirstOrDefaultAsync(p => p.Id == id);
         }
 
 
