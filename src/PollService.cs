@@ -14,7 +14,7 @@ namespace GALREVAN.Poll.Business
             _pollRepository = pollRepository;
         }
 
-        public async Task<PollEntity> DeleteAsync(Guid id)
+        public async Task<PollEntity?> DeleteAsync(Guid id)
         {
             return await _pollRepository.DeleteAsync(id);
         }
@@ -24,7 +24,7 @@ namespace GALREVAN.Poll.Business
             return await _pollRepository.DeleteManyAsync(applicationId, deleteIds);
         }
 
-        public async Task<PollEntity> FindAsync(Guid applicationId, Guid id)
+        public async Task<PollEntity?> FindAsync(Guid applicationId, Guid id)
         {
             var item = await _pollRepository.FindAsync(id);
 
